@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class TouchToMouse : MonoBehaviour {
+	//This script makes it so touch inputs mimic mouse inputs.
+
+	// Update is called once per frame
+	void Update () {
+		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+		// Only the Began phase sends OnMouseDown, so a held touch counts as one click.
+		foreach (Touch touch in Input.touches){
+			RaycastHit hit;
+			if(Physics.Raycast(ray, out hit)){
+				if(touch.phase == TouchPhase.Began){
+					hit.transform.gameObject.SendMessage("OnMouseDown");
+				}
+			}
+		}			
+	}
+}
