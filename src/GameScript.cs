@@ -89,7 +89,7 @@ public class GameScript : MonoBehaviour
     Color scoreColor1;
     public Color scoreColor2;
 
-    public int balls=1;
+    public int balls=0;
 
     AudioSource au;
 
@@ -294,6 +294,21 @@ public class GameScript : MonoBehaviour
             shoot2 = KeyCode.W;
             cButton4P2 = KeyCode.W.ToString();
         }
+
+        // Local records have the same "name;score;time_" form as the online ones.
+        if (listOfScoresString.Length > 0)
+        {
+            string[] entries = listOfScoresString.Substring(0, listOfScoresString.Length - 1).Split('_');
+            listOfScores = new string[entries.Length];
+            foreach (string entry in entries)
+            {
+                string[] fields = entry.Split(';');
+                nameList.Add(fields[0]);
+                scoreList.Add(int.Parse(fields[1]));
+                timeList.Add(fields[2]);
+            }
+        }
+        StartCoroutine(GetVersion());
     }
 
     /// <summary>
@@ -596,11 +611,9 @@ public class GameScript : MonoBehaviour
                 wallLights[2].material.color = Color.Lerp(wallColor1, wallColor2, colorIntensity);
                 wallLights[3].material.color = Color.Lerp(wallColor1, wallColor2, colorIntensity);
             }
-            // In multiplayer, colorIntensity is raised twice per frame, so lights reach full in
-            // about 1/3 s instead of 2/3 s.
-            if (colorIntensity < 1 && multiplayer && !gameOver)
+            // In multiplayer the second set of wall lights follows the same intensity.
+            if (multiplayer && !gameOver)
             {
-                colorIntensity += Time.deltaTime * 1.5f;
                 wallLights2[0].material.color = Color.Lerp(wallColor1, wallColor2, colorIntensity);
                 wallLights2[1].material.color = Color.Lerp(wallColor1, wallColor2, colorIntensity);
                 wallLights2[2].material.color = Color.Lerp(wallColor1, wallColor2, colorIntensity);
@@ -716,6 +729,247 @@ public class GameScript : MonoBehaviour
             }
         }
         
+    }
+
+    void OnGUI()
+    {
+        GUI.skin = guiskin;
+        float x = Screen.width / 2 - 150;
+
+        if (showMenu)
+        {
+            if (GUI.Button(new Rect(x, 100, 300, 40), "Singleplayer"))
+            {
+                menuBackground.SetActive(false);
+                menuBackground2.SetActive(false);
+                singleplayerGame.SetActive(true);
+                showMenu = false;
+                InvokeRepeating("Calculation", 1, 1);
+            }
+            if (GUI.Button(new Rect(x, 150, 300, 40), "Multiplayer"))
+            {
+                menuBackground.SetActive(false);
+                menuBackground2.SetActive(true);
+                Menubackgroudchangeexplosion.Emit();
+                showMenu = false;
+                showMultiplayerMenu = true;
+            }
+            if (GUI.Button(new Rect(x, 200, 300, 40), "Settings"))
+            {
+                showMenu = false;
+                showSettings = true;
+            }
+            if (GUI.Button(new Rect(x, 250, 300, 40), "Credits"))
+            {
+                showMenu = false;
+                showCredits = true;
+            }
+            if (GUI.Button(new Rect(x, 300, 300, 40), "Leaderboards"))
+            {
+                GameJolt.UI.Manager.Instance.ShowLeaderboards();
+                showMenu = false;
+                showGJLeaderboards = true;
+            }
+
+            if (useOnlineScores)
+            {
+                onlineScores = GUI.Toggle(new Rect(x, 350, 300, 30), onlineScores, "Online scores");
+            }
+            string[] shownScores = (onlineScores && useOnlineScores ? listOfScoresO : listOfScores) ?? new string[0];
+            scrollPosition = GUI.BeginScrollView(new Rect(x, 390, 300, 200), scrollPosition, new Rect(0, 0, 280, shownScores.Length * 30));
+            selectedScore = GUI.SelectionGrid(new Rect(0, 0, 280, shownScores.Length * 30), selectedScore, shownScores, 1, scoreboardList);
+            GUI.EndScrollView();
+            if (GUI.Button(new Rect(x, 600, 300, 30), "Delete scores"))
+            {
+                if (onlineScores && useOnlineScores)
+                {
+                    deleteOnlineScores = true;
+                }
+                else
+                {
+                    deleteScores = true;
+                }
+            }
+        }
+        else if (showMultiplayerMenu)
+        {
+            limitedTime = GUI.Toggle(new Rect(x, 100, 300, 30), limitedTime, "Limited time");
+            if (GUI.Button(new Rect(x, 140, 300, 40), "Splitscreen"))
+            {
+                splitscreen = true;
+                multiplayer = true;
+                multiplayerGame.SetActive(true);
+                cam1.SetActive(true);
+                cam2.SetActive(true);
+                splitScreenLight.enabled = true;
+                menuBackground2.SetActive(false);
+                showMultiplayerMenu = false;
+                InvokeRepeating("Calculation", 1, 1);
+            }
+            int.TryParse(GUI.TextField(new Rect(x, 200, 140, 30), listenPort.ToString()), out listenPort);
+            if (GUI.Button(new Rect(x + 160, 200, 140, 30), "Host"))
+            {
+                menuBackground2.SetActive(false);
+                Network.InitializeServer(1, listenPort, false);
+            }
+            remoteIP = GUI.TextField(new Rect(x, 250, 300, 30), remoteIP);
+            int.TryParse(GUI.TextField(new Rect(x, 290, 140, 30), remotePort.ToString()), out remotePort);
+            if (GUI.Button(new Rect(x + 160, 290, 140, 30), "Join"))
+            {
+                menuBackground2.SetActive(false);
+                Network.Connect(remoteIP, remotePort);
+            }
+            if (GUI.Button(new Rect(x, 340, 300, 40), "Back"))
+            {
+                menuBackground2.SetActive(false);
+                menuBackground.SetActive(true);
+                showMultiplayerMenu = false;
+                showMenu = true;
+            }
+        }
+        else if (showSettings)
+        {
+            for (int i = 0; i < QualitySettings.names.Length; i++)
+            {
+                if (GUI.Button(new Rect(x, 100 + i * 35, 300, 30), QualitySettings.names[i]))
+                {
+                    QualitySettings.SetQualityLevel(i);
+                    PlayerPrefs.SetInt("QLevel", i);
+                }
+            }
+            float y = 110 + QualitySettings.names.Length * 35;
+            player2Controls = GUI.Toggle(new Rect(x, y, 300, 30), player2Controls, "Player 2");
+            if (!player2Controls)
+            {
+                ControlButton(new Rect(x, y + 40, 300, 30), "Move left: " + cButton1, ref setControl1);
+                ControlButton(new Rect(x, y + 75, 300, 30), "Move right: " + cButton2, ref setControl2);
+                ControlButton(new Rect(x, y + 110, 300, 30), "Push: " + cButton3, ref setControl3);
+                ControlButton(new Rect(x, y + 145, 300, 30), "Shoot: " + cButton4, ref setControl4);
+            }
+            else
+            {
+                ControlButton(new Rect(x, y + 40, 300, 30), "Move left: " + cButton1P2, ref setControl1P2);
+                ControlButton(new Rect(x, y + 75, 300, 30), "Move right: " + cButton2P2, ref setControl2P2);
+                ControlButton(new Rect(x, y + 110, 300, 30), "Push: " + cButton3P2, ref setControl3P2);
+                ControlButton(new Rect(x, y + 145, 300, 30), "Shoot: " + cButton4P2, ref setControl4P2);
+            }
+            moveLeft = SetControl(moveLeft, ref setControl1, ref cButton1, "moveLeft");
+            moveRight = SetControl(moveRight, ref setControl2, ref cButton2, "moveRight");
+            push = SetControl(push, ref setControl3, ref cButton3, "push");
+            shoot = SetControl(shoot, ref setControl4, ref cButton4, "shoot");
+            moveLeft2 = SetControl(moveLeft2, ref setControl1P2, ref cButton1P2, "moveLeft2");
+            moveRight2 = SetControl(moveRight2, ref setControl2P2, ref cButton2P2, "moveRight2");
+            push2 = SetControl(push2, ref setControl3P2, ref cButton3P2, "push2");
+            shoot2 = SetControl(shoot2, ref setControl4P2, ref cButton4P2, "shoot2");
+            if (GUI.Button(new Rect(x, y + 190, 300, 40), "Back"))
+            {
+                showSettings = false;
+                showMenu = true;
+            }
+        }
+        else if (showCredits)
+        {
+            GUI.Label(new Rect(x, 100, 300, 30), "Music");
+            hyperLinkRect = new Rect(x, 140, 300, 30);
+            if (GUI.Button(hyperLinkRect, hyperLink1))
+            {
+                Application.OpenURL(hyperLink1);
+            }
+            if (GUI.Button(new Rect(x, 190, 300, 40), "Back"))
+            {
+                showCredits = false;
+                showMenu = true;
+            }
+        }
+        else if (showGJLeaderboards)
+        {
+            if (GUI.Button(new Rect(x, Screen.height - 60, 300, 40), "Back"))
+            {
+                showGJLeaderboards = false;
+                showMenu = true;
+            }
+        }
+        else
+        {
+            if (singleplayerGame.activeSelf)
+            {
+                if (gameStarted)
+                {
+                    timerLabel.text = string.Format("{0}:{1:00}.{2:00}", pMinutes, pSeconds, pMseconds);
+                }
+                else
+                {
+                    GUI.Box(new Rect(0, 0, Screen.width, Screen.height), "", tutorialImg);
+                }
+            }
+            if (multiplayer && limitedTime)
+            {
+                GUI.Label(new Rect(Screen.width / 2 - 50, 10, 100, 40), string.Format("{0}:{1:00}", pMinutes, pSeconds), timerStyle);
+            }
+
+            if (gameOver && !multiplayer)
+            {
+                playerName = GUI.TextField(new Rect(x, 200, 300, 40), playerName, 20, nameStyle);
+                if (useOnlineScores)
+                {
+                    saveToOnline = GUI.Toggle(new Rect(x, 250, 300, 30), saveToOnline, "Save online");
+                }
+                if (showSaveButton && GUI.Button(new Rect(x, 290, 300, 40), "Save"))
+                {
+                    // The shown score, and the elapsed time as the timer label reads it.
+                    string entry = playerName + ";" + (scores + 12) + ";" + timerLabel.text + "_";
+                    PlayerPrefs.SetString("scores", PlayerPrefs.GetString("scores") + entry);
+                    showSaveButton = false;
+                    if (isSignedIn)
+                    {
+                        GameJolt.API.Scores.Add(scores + 12, (scores + 12).ToString(), scoreTable, "", scoreAddedCallback);
+                    }
+                    if (saveToOnline && useOnlineScores)
+                    {
+                        StartCoroutine(SaveScoreOnline(entry));
+                    }
+                    else
+                    {
+                        Application.LoadLevel(0);
+                    }
+                }
+                if (GUI.Button(new Rect(x, 340, 300, 40), "Menu"))
+                {
+                    Application.LoadLevel(0);
+                }
+            }
+            if (gameOver && multiplayer && !gameStarted)
+            {
+                if (GUI.Button(new Rect(x, 340, 300, 40), "Menu"))
+                {
+                    Network.Disconnect();
+                    Application.LoadLevel(0);
+                }
+            }
+        }
+    }
+
+    void ControlButton(Rect position, string text, ref bool waiting)
+    {
+        if (GUI.Button(position, text))
+        {
+            waiting = true;
+        }
+    }
+
+    /// <summary>
+    /// While waiting, the next key pressed becomes the binding: its label and the pref Start reads.
+    /// </summary>
+    KeyCode SetControl(KeyCode key, ref bool waiting, ref string label, string prefName)
+    {
+        if (waiting && Event.current.isKey)
+        {
+            key = Event.current.keyCode;
+            label = key.ToString();
+            PlayerPrefs.SetString(prefName, label);
+            waiting = false;
+        }
+        return key;
     }
 
     IEnumerator SetGameOver(float wait)

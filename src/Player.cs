@@ -544,7 +544,7 @@ public class Player : MonoBehaviour
         {
             // An active push blocks damage; only the peer that owns this player applies it so
             // health is not subtracted twice across the network.
-            if(pushTrigger.tag != "Push")
+            if(pushTrigger.tag != "Push" && pushTrigger.tag != "Push2")
             {
                 if (((Network.isServer && isPlayer1) || (Network.isClient && isPlayer2)) || (!Network.isServer && !Network.isClient))
                 {
