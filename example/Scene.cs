@@ -164,6 +164,8 @@ public static class Scene
         p.energyBar = Obj("EnergyBar", position, go);
         p.pushTrigger = Obj("PushTrigger", go.transform.TransformPoint(new Vector3(0, 0, 1)), go);
         Box(p.pushTrigger, new Vector3(2.4f, 1, 1.5f), true);
+        // Its own body, so that a shot entering the push zone is not also a hit on the paddle.
+        Body(p.pushTrigger, 1, false, true);
         p.pushEffect = Obj("PushEffect", position, go).AddComponent<EllipsoidParticleEmitter>();
         Audio(p.pushEffect.gameObject, "push", 0.4f);
         p.shootLocation = Obj("ShootLocation", go.transform.TransformPoint(new Vector3(0, 0, 3.3f)), go).transform;
@@ -340,13 +342,10 @@ public static class Scene
         cleaner.sg = pull.AddComponent<SphericalGravity>();
         cleaner.sg.active = false;
         cleaner.sg.acceleration = 30;
-        foreach (Vector3 at in new[] { new Vector3(7, 0.25f, 3), new Vector3(10, 0.25f, -3) })
-        {
-            GameObject trash = Obj("Trash", at, single, "Trash");
-            Body(trash, 1, true);
-            Box(trash, new Vector3(0.5f, 0.5f, 0.5f));
-            cleaner.target.Add(trash.transform);
-        }
+        GameObject trash = Obj("Trash", new Vector3(7, 0.25f, 3), single, "Trash");
+        Body(trash, 1, true);
+        Box(trash, new Vector3(0.5f, 0.5f, 0.5f));
+        cleaner.target.Add(trash.transform);
         PaintBoard("Paint", new Vector3(0, 4.5f, 10.5f), single);
         single.SetActive(false);
 

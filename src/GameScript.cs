@@ -938,7 +938,8 @@ public class GameScript : MonoBehaviour
                     Application.LoadLevel(0);
                 }
             }
-            if (gameOver && multiplayer && !gameStarted)
+            // A timed versus game is over once its timer has run down and stopped the game.
+            if (multiplayer && limitedTime && !gameStarted && pMinutes == 0 && pSeconds == 0)
             {
                 if (GUI.Button(new Rect(x, 340, 300, 40), "Menu"))
                 {

@@ -211,6 +211,9 @@ public class PaintScript : MonoBehaviour {
 			w = Mathf.Clamp(w, 0, Mathf.Max(tex.width, tex.height));
 		}
 		Circle (pX1, pY1, w, new Color(clr.x, clr.y, clr.z));
+		// The remote stroke goes on from here, as the sender's pen does.
+		x0 = pX1;
+		y0 = pY1;
 		if(IsInvoking("UpdateTexture") == false){
 			InvokeRepeating("UpdateTexture", 0.05f, 0.05f);
 		}

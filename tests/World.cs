@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -10,9 +12,12 @@ using Xunit;
 // The example's scene, stepped frame by frame as fast as the tests go.
 static class World
 {
+    // A first start, with no prefs.
     public static GameScript Load(bool antiCheat = false)
     {
-        Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Environment.ProcessId + ".txt"));
+        string prefs = Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Environment.ProcessId + ".txt");
+        Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
+        File.Delete(prefs);
         return Reload(antiCheat);
     }
 
@@ -28,11 +33,13 @@ static class World
         return game;
     }
 
-    public static void ClearPrefs() { File.Delete(Environment.GetEnvironmentVariable("PLAYERPREFS")); }
-
     public static GameScript Game { get { return GameObject.Find("GameManager").GetComponent<GameScript>(); } }
 
-    public static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+    // Active objects first, then inactive ones.
+    public static T Find<T>(string name) where T : Component
+    {
+        return Engine.Objects().OrderBy(o => !o.activeInHierarchy).First(o => o.name == name).GetComponent<T>();
+    }
 
     public static void Run(float seconds)
     {
@@ -55,9 +62,37 @@ static class World
 
     public static void Click(string text)
     {
+        Engine.Step();
         Assert.Contains(text, Drawn());
         GUI.Click(text);
         Engine.Step();
+        Engine.Step();
+    }
+
+    public static GameScript StartMatch(bool firstStart = true)
+    {
+        GameScript game = firstStart ? Load() : Reload();
+        Click("Singleplayer");
+        Assert.True(RunUntil(() => game.gameStarted, 5));
+        return game;
+    }
+
+    // The paddle steps aside and the ball is lost.
+    public static void Lose(GameScript game)
+    {
+        Input.SetKey(KeyCode.LeftArrow, true);
+        Assert.True(RunUntil(() => game.gameOver, 5));
+        Input.SetKey(KeyCode.LeftArrow, false);
+        Engine.Step();
+    }
+
+    public static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     public static void Tap(KeyCode key)
