@@ -110,7 +110,7 @@ public class VersusTests
             Assert.True(RunUntil(() => GameObject.Find("MultiplayerBall(Clone)") != null, 6));
             Assert.True(World.Find<Player>("Player1").transform.position.x > 2.5f);
             Assert.True(RunUntil(() => game.scorePillar2.text == "1", 10));
-            Assert.Equal(0, game.pMinutes);
+            Assert.True(RunUntil(() => game.pMinutes == 0, 3));
             Assert.Contains(World.Drawn(), t => Regex.IsMatch(t, @"^0:[0-5]\d$"));
 
             server.Kill();

@@ -11,8 +11,7 @@ namespace UnityEngine
 
     public class GUIStyleState
     {
-        public Color textColor = Color.black;
-        public Texture2D background;
+        public Color textColor;
     }
 
     public class GUIStyle

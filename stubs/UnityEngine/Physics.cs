@@ -87,9 +87,7 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point;
-        public Vector3 normal;
         public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision
@@ -116,8 +114,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
-        public float distance;
         public Vector2 textureCoord;
         public Collider collider;
         public Transform transform
@@ -192,8 +188,8 @@ namespace UnityEngine
                             hi[k] = Math.Min(amax[k], bmax[k]);
                         }
                         Vector3 point = (lo + hi) * 0.5f;
-                        Collide(a, b, point, normal);
-                        Collide(b, a, point, -normal);
+                        Collide(a, b, point);
+                        Collide(b, a, point);
                     }
                     apart: ;
                 }
@@ -246,7 +242,7 @@ namespace UnityEngine
                 Engine.Send(r.gameObject, message, other);
         }
 
-        static void Collide(Collider self, Collider other, Vector3 point, Vector3 normal)
+        static void Collide(Collider self, Collider other, Vector3 point)
         {
             Rigidbody own = self.attachedRigidbody, theirs = other.attachedRigidbody;
             Collision c = new Collision
@@ -254,7 +250,7 @@ namespace UnityEngine
                 collider = other,
                 rigidbody = theirs,
                 transform = theirs != null ? theirs.transform : other.transform,
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
+                contacts = new[] { new ContactPoint { point = point, thisCollider = self } }
             };
             Engine.Send(own != null ? own.gameObject : self.gameObject, "OnCollisionEnter", c);
         }
@@ -303,13 +299,9 @@ namespace UnityEngine
                 found = true;
                 Vector3 p = origin + d * near;
                 int u = face == 0 ? 2 : 0, v = face == 1 ? 2 : 1;
-                Vector3 n = Vector3.zero;
-                n[face] = d[face] > 0 ? -1 : 1;
                 hit = new RaycastHit
                 {
                     point = p,
-                    normal = n,
-                    distance = near,
                     collider = c,
                     textureCoord = new Vector2((p[u] - min[u]) / (max[u] - min[u]), (p[v] - min[v]) / (max[v] - min[v]))
                 };
