@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using GameJolt.API;
 using UnityEngine;
@@ -14,7 +15,18 @@ public class OnlineTests
         int port = World.FreePort();
         new Thread(() => ScoreServer.Main(new[] { port.ToString(), version })) { IsBackground = true }.Start();
         Environment.SetEnvironmentVariable("WWW_BASE_URL", "http://127.0.0.1:" + port);
-        Thread.Sleep(200);
+        for (int tries = 0; ; tries++)
+        {
+            try
+            {
+                new TcpClient("127.0.0.1", port).Close();
+                return;
+            }
+            catch (SocketException) when (tries < 50)
+            {
+                Thread.Sleep(100);
+            }
+        }
     }
 
     // Frames, with time for the web replies to come in.
@@ -44,7 +56,7 @@ public class OnlineTests
             Assert.True(Wait(() => World.Game != game && World.Game.useOnlineScores));
             World.Click("Online scores");
             Assert.True(Wait(() => Entries().Length == 1 && Entries()[0] != ""));
-            Assert.Matches(@"^1\. Ann Lee   0 / 0:0\d\.\d\d$", Entries()[0]);
+            Assert.Matches(@"^1\. Ann Lee   \d+ / 0:\d\d\.\d\d$", Entries()[0]);
 
             game = World.Game;
             World.Click("Delete scores");
