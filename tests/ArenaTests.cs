@@ -70,7 +70,8 @@ public class ArenaTests
         Vector3 released = trash.transform.position - start;
         Assert.True(new Vector3(released.x, 0, released.z).magnitude < 0.5f);
         World.Run(1);
-        Assert.True(trash.transform.position.y < 0.5f);
+        released = trash.transform.position - start;
+        Assert.True(new Vector3(released.x, 0, released.z).magnitude < 0.5f && released.y < -3.5f);
         Assert.False(crane.sg.active);
     }
 

@@ -137,9 +137,12 @@ namespace UnityEngine
 
         internal static void Step()
         {
+            // A kinematic body keeps no velocity of its own.
             foreach (Rigidbody r in Live<Rigidbody>())
                 if (!r.isKinematic)
                     r.Integrate(Time.fixedDeltaTime);
+                else
+                    r.velocity = r.angularVelocity = Vector3.zero;
 
             Collider[] colliders = Live<Collider>().Where(c => c.enabled).ToArray();
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
