@@ -98,7 +98,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position)
         {
-            float t = Mathf.Sin(fieldOfView * 0.5f * Mathf.Deg2Rad) / (float)Math.Cos(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float t = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float x = (position.x / Screen.width * 2 - 1) * t * Screen.width / Screen.height;
             float y = (position.y / Screen.height * 2 - 1) * t;
             return new Ray(transform.position, transform.rotation * new Vector3(x, y, 1));
