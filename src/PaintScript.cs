@@ -172,10 +172,8 @@ public class PaintScript : MonoBehaviour {
 	}
 
     void UpdateTexture() {
-		if(hit.transform != null && hit.transform.tag == "Paint"){
-			Renderer rend = hit.transform.GetComponent<Renderer>();
-			Texture2D tex2 = rend.material.mainTexture as Texture2D;
-			tex2.Apply();
+		if(tex != null){
+			tex.Apply();
 		}
     }
 	

@@ -52,10 +52,12 @@ public class ArenaTests
         foreach (int[] p in pixels)
             view.RPC("UpdateDrawLine", RPCMode.All, p[0], p[1], p[0], p[1], cyan);
         Assert.Equal(Painted(board), Painted(paint.tex));
+        World.Run(0.2f);
+        Assert.True(paint.tex.applied > 0);
     }
 
     [Fact]
-    public void TheCraneFetchesTheTrashAndDropsItAtItsStart()
+    public void TheCraneFetchesTheTrashDropsItAtItsStartAndRests()
     {
         World.Load();
         World.Click("Singleplayer");
