@@ -346,6 +346,8 @@ public static class Scene
         Body(trash, 1, true);
         Box(trash, new Vector3(0.5f, 0.5f, 0.5f));
         cleaner.target.Add(trash.transform);
+        // Under the crane's start, where it releases the trash.
+        Drain(new Vector3(9, 0.5f, 0), single, game, false).GetComponent<BoxCollider>().size = new Vector3(2, 1, 2);
         PaintBoard("Paint", new Vector3(0, 4.5f, 10.5f), single);
         single.SetActive(false);
 

@@ -71,9 +71,10 @@ public class ArenaTests
         Assert.True(World.RunUntil(() => !trash.isKinematic, 10));
         Vector3 released = trash.transform.position - start;
         Assert.True(new Vector3(released.x, 0, released.z).magnitude < 0.5f);
-        World.Run(1);
-        released = trash.transform.position - start;
-        Assert.True(new Vector3(released.x, 0, released.z).magnitude < 0.5f && released.y < -3.5f);
+        Assert.True(World.RunUntil(() => trash == null, 2));
+        World.Run(2);
+        Assert.Empty(crane.target);
+        Assert.Equal(-1, crane.selectedObject);
         Assert.False(crane.sg.active);
     }
 
