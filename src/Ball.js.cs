@@ -200,7 +200,7 @@ public class Ball : MonoBehaviour {
 	//Destroy this ball
 	IEnumerator DestroyTimer(float wait){
 		yield return new WaitForSeconds(wait);
-		Instantiate(destroyEffect, transform.position, new Quaternion(0, 0, 0, 0));
+		Instantiate(destroyEffect, transform.position, Quaternion.identity);
 		game.balls--;
 		Destroy(gameObject);
 	}

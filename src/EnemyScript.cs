@@ -148,7 +148,7 @@ public class EnemyScript : MonoBehaviour {
 		if (Network.isServer) {
 			Network.Instantiate (explosionEffect, transform.position, transform.rotation, 0);
 			Network.Destroy (gameObject);
-		} else {
+		} else if (!Network.isClient) {
 			Instantiate(explosionEffect, transform.position, transform.rotation);
 			Destroy(gameObject);
 		}

@@ -16,6 +16,9 @@ public class PaintScript : MonoBehaviour {
 	private float theta;
 	private int x0;
 	private int y0;
+	// The pen position of a peer's stroke, kept apart from this peer's own.
+	private int peerX0;
+	private int peerY0;
 	
 	// For connected lines
 	private int[] pos1;
@@ -184,15 +187,23 @@ public class PaintScript : MonoBehaviour {
 	
 	[RPC]
 	void UpdateDrawLine(int pX1, int pY1, int pX2, int pY2, Vector3 clr){
-		// Incoming coordinates are clamped to the texture size only once this peer has a texture
-		// cached.
+		// Incoming coordinates are clamped to the texture size, and drawn, only once this peer has
+		// a texture cached. DrawLine steps the peer's pen in place of this peer's own.
 		if(tex != null){
 			pX1 = Mathf.Clamp(pX1, 0, tex.width);
 			pY1 = Mathf.Clamp(pY1, 0, tex.height);
 			pX2 = Mathf.Clamp(pX2, 0, tex.width);
 			pY2 = Mathf.Clamp(pY2, 0, tex.height);
+			int ownX0 = x0;
+			int ownY0 = y0;
+			x0 = peerX0;
+			y0 = peerY0;
+			DrawLine(pX1, pY1, pX2, pY2, new Color(clr.x, clr.y, clr.z));
+			peerX0 = x0;
+			peerY0 = y0;
+			x0 = ownX0;
+			y0 = ownY0;
 		}
-		DrawLine(pX1, pY1, pX2, pY2, new Color(clr.x, clr.y, clr.z));
 		if(IsInvoking("UpdateTexture") == false){
 			InvokeRepeating("UpdateTexture", 0.05f, 0.05f);
 		}
@@ -207,11 +218,11 @@ public class PaintScript : MonoBehaviour {
 			pY1 = Mathf.Clamp(pY1, 0, tex.height);
 			// Width is limited to the larger texture dimension.
 			w = Mathf.Clamp(w, 0, Mathf.Max(tex.width, tex.height));
+			Circle (pX1, pY1, w, new Color(clr.x, clr.y, clr.z));
 		}
-		Circle (pX1, pY1, w, new Color(clr.x, clr.y, clr.z));
 		// The remote stroke goes on from here, as the sender's pen does.
-		x0 = pX1;
-		y0 = pY1;
+		peerX0 = pX1;
+		peerY0 = pY1;
 		if(IsInvoking("UpdateTexture") == false){
 			InvokeRepeating("UpdateTexture", 0.05f, 0.05f);
 		}

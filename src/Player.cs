@@ -378,9 +378,8 @@ public class Player : MonoBehaviour
     //Funcs
     Transform FindClosestBall()
     {
-        // Destroyed balls leave null entries; this removes one per call, so several dead balls are
-        // cleared over several calls.
-        balls.Remove(null);
+        // Destroyed balls leave null entries; this removes them all.
+        balls.RemoveAll(ball => ball == null);
         float distance = Mathf.Infinity;
 
         if (balls.Count > 0)

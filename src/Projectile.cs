@@ -16,15 +16,16 @@ public class Projectile : MonoBehaviour {
     }
 	
 	void Update () {
+        Vector3 lastPosition = transform.position;
         transform.Translate(Vector3.up * Time.deltaTime * speed);
 
         // RAYCAST
         Vector3 fwd = transform.TransformDirection(Vector3.up);
 
         RaycastHit hit;
-        // The 0.55 lookahead ray catches surfaces just ahead, so a fast shot does not pass through
-        // thin colliders between frames.
-        if (Physics.Raycast(transform.position, fwd, out hit, 0.55f))
+        // The ray runs from where the shot was last frame to 0.55 ahead of where it is now, so a fast
+        // shot does not pass through thin colliders between frames, whatever the frame rate.
+        if (Physics.Raycast(lastPosition, fwd, out hit, Vector3.Distance(lastPosition, transform.position) + 0.55f))
         {
             DestroyProjectile(hit.point);
         }

@@ -37,6 +37,8 @@ public class SphericalGravity : MonoBehaviour
                 {
                     //Remove the individual rigidbody from the list
                     rig.Remove(rig[i]);
+                    //Check the same index again, as the next rigidbody has moved into it
+                    i--;
                 } else 
                 {
                     //Transform Vector3 to a unit-vector when translating the force direction for cosistency.

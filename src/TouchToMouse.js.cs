@@ -5,13 +5,13 @@ public class TouchToMouse : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		// Only the Began phase sends OnMouseDown, so a held touch counts as one click.
 		foreach (Touch touch in Input.touches){
+			Ray ray = Camera.main.ScreenPointToRay(touch.position);
 			RaycastHit hit;
 			if(Physics.Raycast(ray, out hit)){
 				if(touch.phase == TouchPhase.Began){
-					hit.transform.gameObject.SendMessage("OnMouseDown");
+					hit.transform.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}			

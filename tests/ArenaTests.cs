@@ -54,6 +54,27 @@ public class ArenaTests
         Assert.Equal(Painted(board), Painted(paint.tex));
         World.Run(0.2f);
         Assert.True(paint.tex.applied > 0);
+
+        // A peer's red stroke, while this peer holds its own pen elsewhere, draws the same.
+        paint.tex = new Texture2D(board.width, board.height);
+        Input.mousePosition = new Vector3(570, 605, 0);
+        Input.SetMouseButton(true);
+        Vector3 red = new Vector3(1, 0, 0);
+        view.RPC("UpdateCircle", RPCMode.All, pixels[0][0], pixels[0][1], 5, red);
+        foreach (int[] p in pixels)
+        {
+            Engine.Step();
+            view.RPC("UpdateDrawLine", RPCMode.All, p[0], p[1], p[0], p[1], red);
+        }
+        Input.SetMouseButton(false);
+        Assert.Equal(Painted(board), Painted(paint.tex).Where(i => paint.tex.GetPixel(i % board.width, i / board.width) == Color.red));
+
+        // A stroke that begins before this peer has a texture goes on from where it began.
+        paint.tex = null;
+        view.RPC("UpdateCircle", RPCMode.All, pixels[0][0], pixels[0][1], 5, cyan);
+        paint.tex = new Texture2D(board.width, board.height);
+        view.RPC("UpdateDrawLine", RPCMode.All, pixels[0][0], pixels[0][1], pixels[0][0], pixels[0][1], cyan);
+        Assert.Empty(Painted(paint.tex));
     }
 
     [Fact]
@@ -125,6 +146,12 @@ public class ArenaTests
         Input.AddTouch();
         World.Run(0.5f);
         Assert.Equal(1, touched.downs);
+
+        // A touch away from the mouse reaches the object under the touch.
+        Input.AddTouch();
+        Input.mousePosition = new Vector3(640, 100, 0);
+        World.Run(0.5f);
+        Assert.Equal(2, touched.downs);
     }
 
     [Fact]

@@ -10,6 +10,8 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
     public class Object
     {
         string objectName = "";
@@ -105,6 +107,14 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            if (options == SendMessageOptions.RequireReceiver)
+                SendMessage(methodName, null);
+            else
+                Engine.Send(this, methodName, null);
+        }
 
         public void SendMessage(string methodName, object value)
         {
