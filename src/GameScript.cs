@@ -326,18 +326,15 @@ public class GameScript : MonoBehaviour
         // fields or a non-integer score throws and stops the coroutine.
         if (listOfScoresStringO.Length > 0)
         {
-            string loss = listOfScoresStringO;
-            loss = loss.Substring(0, loss.Length - 1);
+            string[] entries = listOfScoresStringO.Substring(0, listOfScoresStringO.Length - 1).Split('_');
+            listOfScoresO = new string[entries.Length];
 
-            string[] buzzsaw = loss.Split(char.Parse("_"));
-            listOfScoresO = new string[buzzsaw.Length];
-
-            for (int i = 0; i < buzzsaw.Length; i++)
+            for (int i = 0; i < entries.Length; i++)
             {
-                string[] foo = buzzsaw[i].Split(char.Parse(";"));
-                nameListO.Add(foo[0]);
-                scoreListO.Add(int.Parse(foo[1]));
-                timeListO.Add(foo[2]);
+                string[] fields = entries[i].Split(';');
+                nameListO.Add(fields[0]);
+                scoreListO.Add(int.Parse(fields[1]));
+                timeListO.Add(fields[2]);
             }
         }
     }
